@@ -21,6 +21,7 @@ public abstract class GameTest : IDisposable
         TwitterCombo.loginFails = TwitterCombo.postFails = OpenIAB.paymentApproved = false;
         PropellerSDK.challengeCount = 1;
         PropellerSDK.tournamentOpen = true;
+        PropellerSDK.serverDown = false;
         Console.SetOut(printed);
         Restart();
     }

@@ -1,7 +1,7 @@
 // Stand-in for the online-tournament SDK and its game server, which are not rebuilt: Launch hands
 // the listener a new match (ids, paramsJSON with a seed and adsAllowed); a reported result is kept
 // and printed and the listener hears the exit. The challenge count and the tournament info are sent
-// to the scene's objects, as the SDK messages its host object.
+// to the scene's objects, as the SDK messages its host object. A test may take the server down.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -19,6 +19,7 @@ public static class PropellerSDK
 
     public static int challengeCount = 1;
     public static bool tournamentOpen = true;
+    public static bool serverDown;
     public static readonly List<Dictionary<string, object>> results = new List<Dictionary<string, object>>();
     private static readonly System.Random seeds = new System.Random();
     private static int matches;
@@ -29,6 +30,11 @@ public static class PropellerSDK
 
     public static void Launch(PropellerSDKListener listener)
     {
+        if (serverDown)
+        {
+            listener.SdkFailed("server unreachable");
+            return;
+        }
         matches++;
         listener.SdkCompletedWithMatch(new Dictionary<string, string> {
             { "tournamentID", "tournament-" + matches },
