@@ -84,6 +84,11 @@ public class MenuTests : GameTest
         Assert.Equal(posts, TwitterCombo.posts.Count);
 
         string score = main.txtEndScore.text;
+        TwitterCombo.loginFails = true;
+        Do("click shareTwitterClicked");
+        Assert.Equal(posts, TwitterCombo.posts.Count);
+
+        TwitterCombo.loginFails = false;
         Do("click shareTwitterClicked");
         Assert.True(TwitterCombo.isLoggedIn());
         Assert.StartsWith("I scored " + score + " ", TwitterCombo.posts.Last());
