@@ -7,7 +7,7 @@ using System.Collections.Generic;
 
 namespace OnePF
 {
-    public enum OptionsVerifyMode { VERIFY_EVERYTHING, VERIFY_SKIP, VERIFY_ONLY_KNOWN }
+    public enum OptionsVerifyMode { VERIFY_ONLY_KNOWN }
 
     public class Options
     {

@@ -15,7 +15,7 @@ public abstract class PropellerSDKListener
 
 public static class PropellerSDK
 {
-    public enum NotificationType { none, all }
+    public enum NotificationType { all }
 
     public static int challengeCount = 1;
     public static bool tournamentOpen = true;

@@ -15,7 +15,6 @@ namespace UnityEngine
         /// <summary>The file the values are kept in; setting it reads them anew from there.</summary>
         public static string filePath
         {
-            get { return file; }
             set { file = value; values = null; }
         }
 
