@@ -4,7 +4,7 @@ using GooglePlayGames;
 
 public class GrantooMultiplayerScript : MonoBehaviour {
   private PropellerSDKListener multiplayerListener;
-  private bool multiplayerInitialized = false;
+  private static bool multiplayerInitialized = false;
 
   public string tournamentId = string.Empty;
   public string matchId = string.Empty;
@@ -16,7 +16,7 @@ public class GrantooMultiplayerScript : MonoBehaviour {
 
   void Awake() {
     mainScript = mainScriptGO.GetComponent<MainScript>();
-    // Only the first instance keeps the flag set, since a new instance starts with it false.
+    // Only the first instance lives on; a copy from a later load of the scene destroys itself.
     if (!multiplayerInitialized) {
       DontDestroyOnLoad(this.gameObject);
 

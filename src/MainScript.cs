@@ -1151,13 +1151,12 @@ public class MainScript : MonoBehaviour {
 			} else {
 				// single player
 				
-				bool save = false;
 				// achievement play once
 				if( loggedInToGooglePlay && !PlayerPrefs.HasKey("a1") ) {
 					Social.ReportProgress("CgkIgJmO_YwbEAIQAg", 100.0, ( bool success ) => {
 						if( success ) {
 							PlayerPrefs.SetInt("a1", 1);
-							save = true;
+							PlayerPrefs.Save();
 						}
 					});
 				}
@@ -1168,7 +1167,7 @@ public class MainScript : MonoBehaviour {
 					Social.ReportProgress("CgkIgJmO_YwbEAIQCA", 100.0, ( bool success ) => {
 						if( success ) {
 							PlayerPrefs.SetInt("a7", 1);
-							save = true;
+							PlayerPrefs.Save();
 						}
 					});
 				}
@@ -1177,7 +1176,7 @@ public class MainScript : MonoBehaviour {
 					Social.ReportProgress("CgkIgJmO_YwbEAIQBg", 100.0, ( bool success ) => {
 						if( success ) {
 							PlayerPrefs.SetInt("a6", 1);
-							save = true;
+							PlayerPrefs.Save();
 						}
 					});
 				}
@@ -1186,7 +1185,7 @@ public class MainScript : MonoBehaviour {
 					Social.ReportProgress("CgkIgJmO_YwbEAIQBQ", 100.0, ( bool success ) => {
 						if( success ) {
 							PlayerPrefs.SetInt("a5", 1);
-							save = true;
+							PlayerPrefs.Save();
 						}
 					});
 				}
@@ -1195,13 +1194,9 @@ public class MainScript : MonoBehaviour {
 					Social.ReportProgress("CgkIgJmO_YwbEAIQBw", 100.0, ( bool success ) => {
 						if( success ) {
 							PlayerPrefs.SetInt("a4", 1);
-							save = true;
+							PlayerPrefs.Save();
 						}
 					});
-				}
-				
-				if( save ) {
-					PlayerPrefs.Save();
 				}
 				
 				// single player
@@ -1279,7 +1274,7 @@ public class MainScript : MonoBehaviour {
 	
 	public void creditsMoreGamesClicked() {
 		AnalyticsLogEvent("Credits_Moregames");
-		Application.OpenURL("http://www.moregames.example/moregames/?a=4&amp;s=2");
+		Application.OpenURL("http://www.moregames.example/moregames/?a=4&s=2");
 	}
 	
 	public void settingsOpenClicked() {

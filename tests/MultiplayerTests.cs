@@ -53,6 +53,18 @@ public class MultiplayerTests : GameTest
     }
 
     [Fact]
+    public void ACopyOfTheTournamentManagerFromASecondLoadOfTheSceneDestroysItself()
+    {
+        GameObject again = new GameObject("MultiplayerManager");
+        again.SetActive(false);
+        again.AddComponent<GrantooMultiplayerScript>().mainScriptGO = host.camera;
+        again.SetActive(true);
+
+        Assert.False(again.activeSelf);
+        Assert.True(main.MultiplayerManagerGo.activeSelf);
+    }
+
+    [Fact]
     public void TheSameSeedBuildsTheSameWalls()
     {
         Match("{\"seed\": 42, \"adsAllowed\": true}");

@@ -37,7 +37,10 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Switches the scene off (OnDisable) and forgets it, so a new one can be built.</summary>
+        /// <summary>
+        /// Switches the scene off (OnDisable) and forgets it, so a new one can be built; the scripts'
+        /// static fields go back to what a new start of the program gives them.
+        /// </summary>
         public static void UnloadScene()
         {
             foreach (GameObject go in objects.ToArray())
@@ -55,6 +58,20 @@ namespace UnityEngine
             Input.keysDown.Clear();
             Input.acceleration = Vector3.zero;
             Application.hasQuit = false;
+            foreach (System.Type type in typeof(Engine).Assembly.GetTypes())
+            {
+                if (type.IsSubclassOf(typeof(MonoBehaviour)))
+                {
+                    foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if (!field.IsLiteral && !field.IsInitOnly)
+                        {
+                            field.SetValue(null, field.FieldType.IsValueType ? System.Activator.CreateInstance(field.FieldType) : null);
+                        }
+                    }
+                    type.TypeInitializer?.Invoke(null, null);
+                }
+            }
         }
 
         /// <summary>Runs one frame of the given length in seconds, scaled by Time.timeScale.</summary>
