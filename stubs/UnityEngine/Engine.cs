@@ -39,7 +39,7 @@ namespace UnityEngine
 
         /// <summary>
         /// Switches the scene off (OnDisable) and forgets it, so a new one can be built; the scripts'
-        /// static fields go back to what a new start of the program gives them.
+        /// static fields go back to their defaults, as at a new start of the program.
         /// </summary>
         public static void UnloadScene()
         {
@@ -69,7 +69,6 @@ namespace UnityEngine
                             field.SetValue(null, field.FieldType.IsValueType ? System.Activator.CreateInstance(field.FieldType) : null);
                         }
                     }
-                    type.TypeInitializer?.Invoke(null, null);
                 }
             }
         }
