@@ -270,7 +270,7 @@ public class MainScript : MonoBehaviour {
 	}
 	
 	public void shareTwitterClicked() {
-		if( gameState == 0 && !playClicked && !showingAd && !buying && !tweeting && !loggingInToGooglePlay ) {
+		if( gameState == GAME_STATE.INMAINMENU && !playClicked && !showingAd && !buying && !tweeting && !loggingInToGooglePlay ) {
 			tweeting = true;
 			if( !TwitterCombo.isLoggedIn() ) {
 				TwitterCombo.showLoginDialog();
@@ -578,7 +578,7 @@ public class MainScript : MonoBehaviour {
         	signinClicked();
         }
 		
-		gameState = 0;
+		gameState = GAME_STATE.INMAINMENU;
 		wallPool = new GameObjectPool(goWalls, wallPoolSize);
 		wallPoolNight = new GameObjectPool(goWallsNight, wallPoolSize);
 		
@@ -795,7 +795,7 @@ public class MainScript : MonoBehaviour {
 				unPauseGame();
 			} else if( goContinue.activeSelf ) {
 				ContinueNoClicked();
-			} else if( gameState == 0 ) {
+			} else if( gameState == GAME_STATE.INMAINMENU ) {
 				if( creditsOpen ) {
 					creditsCloseClicked();
 				} else if( settingsOpen ) {
@@ -878,7 +878,7 @@ public class MainScript : MonoBehaviour {
 	}
 	
 	public void PlayClicked() {
-		if( gameState == 0 && !playClicked && !showingAd && !buying && !tweeting && !loggingInToGooglePlay ) {
+		if( gameState == GAME_STATE.INMAINMENU && !playClicked && !showingAd && !buying && !tweeting && !loggingInToGooglePlay ) {
 			AnalyticsLogEvent("Play_Single");
 			
 			_ballScript.multiplayer = false;
@@ -896,7 +896,7 @@ public class MainScript : MonoBehaviour {
 	}
 	
 	public void MultiplayerClicked() {
-		if( gameState == 0 && !playClicked && !showingAd && !buying && !tweeting && !loggingInToGooglePlay ) {
+		if( gameState == GAME_STATE.INMAINMENU && !playClicked && !showingAd && !buying && !tweeting && !loggingInToGooglePlay ) {
 			AnalyticsLogEvent("Play_Multiplayer");
 			
 			ball2.SetActive(true);
@@ -1062,7 +1062,7 @@ public class MainScript : MonoBehaviour {
 		if( onlinemultiplayer ) {
 			gameState = 6;
 		} else {
-			gameState = 0;
+			gameState = GAME_STATE.INMAINMENU;
 		}
 		goFirstWall.SetActive(false);
 		goFirstWallNight.SetActive(false);
