@@ -271,15 +271,11 @@ public class BallScript : MonoBehaviour
     /// 1 selects touch; any other value selects tilt.
     /// </summary>
     public void setControls(int controlMethod) {
-        bool    tempTiltControls    =   tiltControls;
-        
         if (controlMethod == 1) {
-            tempTiltControls    =   false;
+            tiltControls        =   false;
         }
         else {
-            tempTiltControls    =   true;
+            tiltControls        =   true;
         }
-        
-        tiltControls        =   tempTiltControls;
     }
 }
