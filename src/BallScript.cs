@@ -81,8 +81,8 @@ public class BallScript : MonoBehaviour
                 score   =   transform.position.z;
             }
             // These are reset every frame so each player steers with at most one touch per frame.
-            bool        leftTouched     =   false;
-            bool        rightTouched    =   false;
+            bool        player1Touched  =   false;
+            bool        player2Touched  =   false;
 
             if (tiltControls == false)
             {
@@ -100,7 +100,7 @@ public class BallScript : MonoBehaviour
                         {
                             if (tempTouch.phase == TouchPhase.Began || tempTouch.phase == TouchPhase.Moved || tempTouch.phase == TouchPhase.Stationary)
                             {
-                                if (leftTouched == false)
+                                if (player1Touched == false)
                                 {
                                     if (tempTouch.position.x > Screen.width / 2)
                                     {
@@ -110,21 +110,21 @@ public class BallScript : MonoBehaviour
                                     {
                                         transform.Translate(Vector3.left    *   moveSpeed   *   Time.deltaTime);
                                     }
-                                    leftTouched = true;
+                                    player1Touched = true;
                                 }
                             }
                             else
                             {
                                 // An ended or cancelled touch also uses up this frame's steering,
                                 // so later touches are ignored.
-                                leftTouched = true;
+                                player1Touched = true;
                             }
                         }
                     }
                     else {
                         if (tempTouch.phase == TouchPhase.Began || tempTouch.phase == TouchPhase.Moved || tempTouch.phase == TouchPhase.Stationary)
                         {
-                            if (player == 1 && leftTouched == false)
+                            if (player == 1 && player1Touched == false)
                             {
                                 // Player 1 owns the bottom half of the screen.
                                 if (tempTouch.position.y < Screen.height / 2) {
@@ -136,11 +136,11 @@ public class BallScript : MonoBehaviour
                                     {
                                         transform.Translate(Vector3.left    *   moveSpeed   *   Time.deltaTime);
                                     }
-                                    leftTouched = true;
+                                    player1Touched = true;
                                     continue;   // this touch belongs to player 1, so skip the player 2 check
                                 }
                             }
-                            if (player == 2 && rightTouched == false)
+                            if (player == 2 && player2Touched == false)
                             {
                                 if (tempTouch.position.y > Screen.height / 2) {
                                     // Player 2 owns the top half, with left and right mirrored.
@@ -152,7 +152,7 @@ public class BallScript : MonoBehaviour
                                     {
                                         transform.Translate(Vector3.left    *   moveSpeed   *   Time.deltaTime);
                                     }
-                                    rightTouched = true;
+                                    player2Touched = true;
                                 }
                             }
                         }
@@ -162,7 +162,7 @@ public class BallScript : MonoBehaviour
             }
             else
             {
-                if (leftTouched == false)
+                if (player1Touched == false)
                 {
                     // Tilt under 0.1 either way is a dead zone with no steering.
                     if (Input.acceleration.x >= 0.1f)
@@ -173,7 +173,7 @@ public class BallScript : MonoBehaviour
                     {
                         transform.Translate(Vector3.left    *   moveSpeed   *   Time.deltaTime);
                     }
-                    leftTouched = true;
+                    player1Touched = true;
                 }
             }
 
