@@ -25,8 +25,7 @@ public class GrantooMultiplayerListenerScript : PropellerSDKListener {
     Hashtable paramsJSON = NGUIJson2.jsonDecode(matchResult["paramsJSON"]) as Hashtable;
     long _seed = 0;
     // A seed that fails to parse leaves _seed at zero, so the match still launches with seed 0.
-    if (!long.TryParse(paramsJSON["seed"].ToString(), out _seed)) {                
-    }    
+    long.TryParse(paramsJSON["seed"].ToString(), out _seed);
     // The direct cast requires adsAllowed to decode as a boolean; a missing or non-boolean value
     // throws here.
     bool _adsAllowed = (bool)(paramsJSON["adsAllowed"]);
