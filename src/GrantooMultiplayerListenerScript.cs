@@ -22,7 +22,7 @@ public class GrantooMultiplayerListenerScript : PropellerSDKListener {
   public override void SdkCompletedWithMatch(Dictionary<string, string> matchResult) {
     string tournamentId = matchResult["tournamentID"];
     string matchId = matchResult["matchID"];
-    Hashtable paramsJSON = NGUIJson2.jsonDecode(matchResult["paramsJSON"]) as Hashtable;
+    Hashtable paramsJSON = NGUIJson.jsonDecode(matchResult["paramsJSON"]) as Hashtable;
     long _seed = 0;
     // A seed that fails to parse leaves _seed at zero, so the match still launches with seed 0.
     long.TryParse(paramsJSON["seed"].ToString(), out _seed);

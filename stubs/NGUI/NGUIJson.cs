@@ -4,7 +4,7 @@
 using System.Collections;
 using System.Text.Json;
 
-public static class NGUIJson2
+public static class NGUIJson
 {
     public static object jsonDecode(string json)
     {
