@@ -10,7 +10,7 @@ namespace GooglePlayGames
     /// </summary>
     public class PluginVersion
     {
-        public const int VersionInt = 2306;
+        public const int VersionInt = 0x0902;
         public const string VersionString = "0.9.02";
         public const long MinGmsCoreVersionCode = 4452000L;
     }
